@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
 using Market;
-using AlbeTix.Ads;
-using AlbeTix.Ads.AdmobClient;
 using AlbeTix.IxviRo;
 
 public class Game : MonoBehaviour {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using AlbeTix.Ads.AdmobClient;
 using AlbeTix.IxviRo;
 
 public class LeaderBoard : MonoBehaviour {

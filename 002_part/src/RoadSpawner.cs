@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class RoadSpawner : MonoBehaviour {
+	public Transform FrontLimit;
+}
