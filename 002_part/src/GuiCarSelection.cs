@@ -224,11 +224,8 @@ public class GuiCarSelection : MonoBehaviour {
                               case "btn_play":
                                   _TimerInvoke = _button_Play.gameObject.GetComponent<ButtonEffect>().setAnimacionBoton(true);
                                   break;
-                              // Opens a car confirm dialog here and again on release, each time
-                              // storing the new dialog in _guiConfirm.
+                              // The car confirm dialog opens on release only, so one tap opens one.
                               case "btn_buy":
-                                  _buyType = eBuyType.Car;
-                                  _guiConfirm = (GameObject)Instantiate(GuiConfirmPrefab);
                                   break;
                                // The busy flag lets only one upgrade button start its press
                                // animation until a go handler or finger movement clears it.
