@@ -302,11 +302,10 @@ namespace UnityEngine
 		public void PlayOneShot(AudioClip clip) => Debug.Log(name + " plays " + clip?.name);
 	}
 
+	// No animation engine: parameters have no effect.
 	public class Animator : Component
 	{
-		private readonly Dictionary<string, int> integers = new Dictionary<string, int>();
-		public void SetInteger(string name, int value) => integers[name] = value;
-		public int GetInteger(string name) => integers.TryGetValue(name, out int v) ? v : 0;
+		public void SetInteger(string name, int value) {}
 	}
 
 	public class AudioClip : Object {}

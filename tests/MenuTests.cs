@@ -121,13 +121,22 @@ public class MenuTests : World
 		Assert.False(Said("OnApplicationExit"));
 	}
 
-	[Fact]
-	public void RemoveAdsInTheMainMenuMeetsAnUnpaidAnswer()
+	private class PaidBilling : IBilling
 	{
+		public bool Purchase(string productId) => true;
+	}
+
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void RemoveAdsHidesItsButtonOnlyOnceBought(bool paid)
+	{
+		if (paid) Billing.service = new PaidBilling();
 		MainMenu();
 		Tap("btn_removeads");
-		Assert.True(Said("Billing: removeads not paid"));
-		Assert.True(Shown("Button_RemoveAds"));
+		Assert.Equal(paid, Market.Store.Instance.FindTicket("removeads").IsBought());
+		Assert.Equal(paid ? 1 : 0, PlayerPrefs.GetFloat("removeads"));
+		Assert.Equal(!paid, Shown("Button_RemoveAds"));
 	}
 
 	[Fact]

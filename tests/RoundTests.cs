@@ -145,6 +145,23 @@ public class RoundTests : World
 		Assert.NotNull(GameObject.Find("GuiRevive(Clone)"));
 	}
 
+	[Fact]
+	public void TrafficComesFromThePoolAndAReviveTakesItBack()
+	{
+		Game game = Race();
+		GameObject[] cars = Enumerable.Range(0, 9).Select(_ => game.getIACar()).ToArray();
+		Assert.Null(cars[8]);
+		Assert.True(cars.Take(8).All(c => c.tag == "IACar" && c.activeSelf));
+		Assert.Equal(8, game.getIACarsActive());
+		GameObject loose = new GameObject("Loose") { tag = "IACar" };
+		cars[0].transform.position = new Vector3(3, 0, 300);
+		game.setRevive();
+		Host.Frame(1 / 60f);
+		Assert.True(loose == null);
+		Assert.Equal(Vector3.zero, cars[0].transform.position);
+		Assert.Equal(0, game.getIACarsActive());
+	}
+
 	[Theory]
 	[InlineData(false, 75)]
 	[InlineData(true, 112)]
