@@ -1,6 +1,7 @@
 // Stand-in for the Android ad and services plug-in com.bridadex.IxviRo, reached through
-// AndroidJavaClass. Every ad is ready and shown at once: it logs each call to standard output, keeps
-// the state of its pairs, and calls the object named "IxviRo" back as the device does.
+// AndroidJavaClass. Every ad is ready and shown at once while ads are enabled: it logs each call to
+// standard output, keeps the state of its pairs, and calls the object named "IxviRo" back as the
+// device does.
 // The cross-promotion ads line is read from the environment variable IXVIRO_CROSS_PROMOTION_ADS.
 using System;
 using System.Collections.Generic;
@@ -35,11 +36,19 @@ namespace com.bridadex
 
 		private static void Back(string method, string value = null) => GameObject.Find("IxviRo").SendMessage(method, value);
 
-		public static void OnLoaded() { Log("OnLoaded"); Back("onAdLoadClosedResult"); }
-		public static void OnWin(int a, int b) { Log("OnWin", a, b); Back("onAdWinClosedResult"); }
-		public static void OnDie(int a, int b) { Log("OnDie", a, b); Back("onAdLoseClosedResult"); }
-		public static void OnDie(int a, int b, bool onInGameExit) { Log("OnDie", a, b, onInGameExit); Back("onAdLoseClosedResult"); }
-		public static void OnApplicationExit() { Log("OnApplicationExit"); Back("onAdExitClosedResult"); }
+		// While ads are disabled no ad is shown, and the object "IxviRo" is still called back.
+		private static void Ad(string method, string call, params object[] args)
+		{
+			Log(call, args);
+			if (!adsEnabled) Debug.Log("IxviRo plug-in: ads disabled, no ad shown");
+			Back(method);
+		}
+
+		public static void OnLoaded() => Ad("onAdLoadClosedResult", "OnLoaded");
+		public static void OnWin(int a, int b) => Ad("onAdWinClosedResult", "OnWin", a, b);
+		public static void OnDie(int a, int b) => Ad("onAdLoseClosedResult", "OnDie", a, b);
+		public static void OnDie(int a, int b, bool onInGameExit) => Ad("onAdLoseClosedResult", "OnDie", a, b, onInGameExit);
+		public static void OnApplicationExit() => Ad("onAdExitClosedResult", "OnApplicationExit");
 		public static void ShowRewardedAd(string action) { Log("ShowRewardedAd", action); Back("onAdRewardedClosedResult", rewardedAdWatched ? "true" : "false"); }
 		public static void ShowGetCoinsAd() { Log("ShowGetCoinsAd"); Back("OnGetCoinsAdClosed", "true"); }
 		public static void ShowMsgWithCB(string title, string msg, string objectName, string method) { Log("ShowMsgWithCB", title, msg, objectName, method); GameObject.Find(objectName).SendMessage(method, "true"); }

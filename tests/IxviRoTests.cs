@@ -93,7 +93,7 @@ public class IxviRoTests : World
 			prefab.AddComponent<BubbleController>();
 			prefab.AddComponent<AdBubbleEventHandler>();
 			GameObject background = new GameObject("Background");
-			RoundScene.Add<CrossPromotionController>(new GameObject("CrossPromotion"), "_bubblePrefab", prefab, "_background", background);
+			RoundScene.Add<CrossPromotionController>(new GameObject("CrossPromotion"), "_bubblePrefab", prefab, "_background", background, "_dockPosition", new Vector3(4, 0, 0));
 			new GameObject("CrossPromotionManager").AddComponent<CrossPromotionManager>();
 			Plugin();
 			Frames(0.1f);
@@ -112,7 +112,9 @@ public class IxviRoTests : World
 			var controller = UnityEngine.Object.FindObjectOfType<CrossPromotionController>();
 			Assert.Equal(1, controller.activeBubbleCount);
 			Assert.True(background.activeSelf && CrossPromotionManager.GetInstance().isInBubbleMode);
-			Frames(1.1f);
+			Frames(0.4f);
+			Assert.InRange(docked.transform.position.x, 0.5f, 3.5f);
+			Frames(0.7f);
 			Assert.False(failed.IsAvailable());
 			Assert.Equal("", failed.OnTouched());
 			Assert.False(docked.docked);

@@ -137,6 +137,10 @@ public class MenuTests : World
 		Assert.Equal(paid, Market.Store.Instance.FindTicket("removeads").IsBought());
 		Assert.Equal(paid ? 1 : 0, PlayerPrefs.GetFloat("removeads"));
 		Assert.Equal(!paid, Shown("Button_RemoveAds"));
+		Assert.Equal(!paid, IxviRo.GetInstance().IsAdsEnabled());
+		Escape();
+		Assert.True(Said("OnApplicationExit()"));
+		Assert.Equal(paid, Said("no ad shown"));
 	}
 
 	[Fact]

@@ -4,10 +4,10 @@ using Xunit;
 
 public class ScreenTests : World
 {
-	// A one-way race whose time runs out with the bike at z 700 and the given coins in the Store.
+	// A one-way race at 10 m/s whose time runs out with the bike at z 700 and the given coins in the Store.
 	private static Game TimeUp(float coins)
 	{
-		Game game = RoundTests.Race();
+		Game game = RoundTests.Race(eGameMode.OneWay, 10);
 		Store.Instance.Give(Store.Instance.FindCoin(), coins);
 		game.getPlayerCar().transform.position = new Vector3(10, 0, 700);
 		Frames(30.1f);
@@ -77,6 +77,11 @@ public class ScreenTests : World
 		Assert.Equal(watched ? eGameState.begin : eGameState.end, game.getGameState());
 		Assert.Null(GameObject.Find("GuiRevive(Clone)"));
 		Assert.Equal(!watched, GameObject.Find("GuiEndGame(Clone)") != null);
+		if (!watched) Tap("btn_restart");
+		while (game.getGameState() != eGameState.inGame) Host.Frame(1 / 60f);
+		Host.Pause(true);
+		Frames(0.1f);
+		Assert.NotNull(GameObject.Find("GuiInGameOptions(Clone)"));
 	}
 
 	[Theory]
@@ -121,6 +126,7 @@ public class ScreenTests : World
 		float coins = Store.Instance.FindCoin().Stock;
 		Tap("btn_AdsReward");
 		Assert.Equal(2 * coins, Store.Instance.FindCoin().Stock);
+		Assert.Equal(2 * coins, PlayerPrefs.GetFloat("coin"));
 		Assert.Equal(coins.ToString(), GameObject.Find("Text").GetComponent<TextMesh>().text);
 		Assert.False(GameObject.Find("Botonera") || GameObject.Find("Labels") || GameObject.Find("GameOverBoxNativeAd"));
 		if (byEscape) Escape(); else Tap("popup-reward");

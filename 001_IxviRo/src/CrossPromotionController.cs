@@ -6,6 +6,7 @@ using AlbeTix.IxviRo.CrossPromotion;
 public class CrossPromotionController : MonoBehaviour {
 	[SerializeField] private GameObject _bubblePrefab;
 	[SerializeField] private GameObject _background;
+	[SerializeField] private Vector3 _dockPosition;
 
 	public int bubbleCount;
 	public int activeBubbleCount;
@@ -36,6 +37,7 @@ public class CrossPromotionController : MonoBehaviour {
 		}
 		GameObject bubble = (GameObject)Instantiate(_bubblePrefab, transform.position, Quaternion.identity);
 		bubble.transform.parent = transform;
+		bubble.transform.localPosition = _dockPosition;
 		bubble.GetComponent<SpriteRenderer>().sprite = ad.sprite;
 		_dockedBubble = bubble.GetComponent<BubbleController>();
 		_dockedBubble.url = ad.OnTouched();

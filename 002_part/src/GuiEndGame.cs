@@ -402,6 +402,7 @@ public class GuiEndGame : MonoBehaviour, IBXListener
 	{
 		if (shouldGiveReward) {
 			Store.Instance.Give (Store.Instance.FindCoin(), _CoinsRewards);
+			Store.Instance.Save ();
 			Text_Popup_Reward.GetComponent<TextMesh> ().text = _CoinsRewards.ToString ();
 			_Popup_Reward.SetActive (true);
 			_Labels.GetComponentInChildren<LabelsGuiEndGame> ().doubleCoins ();

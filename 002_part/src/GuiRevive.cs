@@ -229,6 +229,7 @@ public class GuiRevive : MonoBehaviour, IBXListener {
 			GameObject.Find ("Game").GetComponent<Game> ().setRevive();
 			Destroy(this.gameObject);
 		}else{
+			GameObject.Find ("Game").GetComponent<Game> ().setVioVideo (false);
 			goReviveNo();
 		}
 	}

@@ -138,6 +138,7 @@ namespace Market {
 				Ticket ticket = FindTicket("removeads");
 				ticket.Stock = 1;
 				Save();
+				AlbeTix.IxviRo.IxviRo.GetInstance().OnPurchaseCompleted();
 				pHandler(ticket);
 			}
 		}
