@@ -548,8 +548,7 @@ public class GuiCarSelection : MonoBehaviour {
            {
                Ray ray = c.ScreenPointToRay(position);
                RaycastHit hit = new RaycastHit();
-               // No layer mask here, so any collider counts as something under the finger.
-               bool hitSomething = Physics.Raycast(ray, out hit, 10f);
+               bool hitSomething = Physics.Raycast(ray, out hit, 10f, Layer);
                _animandoBoton = false;
                if (hitSomething)
                {

@@ -292,7 +292,7 @@ public class GuiEndGame : MonoBehaviour, IBXListener
 
 				Ray ray = c.ScreenPointToRay (position);
 				RaycastHit hit = new RaycastHit ();
-				bool tHit = Physics.Raycast (ray, out hit, 10);
+				bool tHit = Physics.Raycast (ray, out hit, 10, Layer);
 
 				if (tHit) {
 

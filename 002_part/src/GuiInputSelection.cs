@@ -171,7 +171,7 @@ public class GuiInputSelection : MonoBehaviour {
 			if (camara.name == "GUI Camera") {
 				Ray ray = camara.ScreenPointToRay(position);
 				RaycastHit hit = new RaycastHit();
-				bool _hiting = Physics.Raycast(ray, out hit,10);
+				bool _hiting = Physics.Raycast(ray, out hit,10,Layer);
 				if(_hiting) {
 					GameObject itemSelected = hit.transform.gameObject;
 

@@ -160,11 +160,11 @@ public class GuiModeSelection : MonoBehaviour {
 				
 				RaycastHit hit = new RaycastHit();
 				
-				if (Physics.Raycast(ray, out hit, 10f)) 
+				if (Physics.Raycast(ray, out hit, 10f, Layer)) 
 				{ 
 					GameObject touchedObj = hit.transform.gameObject;
 					if(_ObjectPressed != null){
-					if(touchedObj.transform.parent.name != _ObjectPressed.name){
+					if(touchedObj != _ObjectPressed && touchedObj.transform.parent.name != _ObjectPressed.name){
 						_TimerInvoke  =  GameObject.Find (_ObjectPressed.name).GetComponent<ButtonEffect>().setAnimacionBotonEnd(true);
 						_ObjectPressed=null;
 					}
