@@ -338,6 +338,8 @@ namespace UnityEngine
 			}
 			catch (Exception e) { error = e.Message; }
 		}
+
+		public void Dispose() { }
 	}
 
 	public static class Application

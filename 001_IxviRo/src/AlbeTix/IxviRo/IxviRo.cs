@@ -472,8 +472,8 @@ namespace AlbeTix.IxviRo
                     if (CrossPromotionManager.GetInstance() != null)
                     {
                         CrossPromotionManager.GetInstance().SetAds(crossPromotionAds);
+                        _crossPromotionInitialized = true;
                     }
-                    _crossPromotionInitialized = true;
                 }
             }
         }
@@ -736,28 +736,28 @@ namespace AlbeTix.IxviRo
 
         private void onAdLoadClosedResult()
         {
-            foreach (IBXListener l in _bxListeners)
+            foreach (IBXListener l in _bxListeners.ToArray())
             {
                 l.onAdLoadClosed();
             }
         }
         private void onAdWinClosedResult()
         {
-            foreach (IBXListener l in _bxListeners)
+            foreach (IBXListener l in _bxListeners.ToArray())
             {
                 l.onAdWinClosed();
             }
         }
         private void onAdLoseClosedResult()
         {
-            foreach (IBXListener l in _bxListeners)
+            foreach (IBXListener l in _bxListeners.ToArray())
             {
                 l.onAdLoseClosed();
             }
         }
         private void onAdExitClosedResult()
         {
-            foreach (IBXListener l in _bxListeners)
+            foreach (IBXListener l in _bxListeners.ToArray())
             {
                 l.onAdExitClosed();
             }
@@ -765,7 +765,7 @@ namespace AlbeTix.IxviRo
         private void onAdRewardedClosedResult(string data)
         {
             _testReward = data.Equals("true");
-            foreach (IBXListener l in _bxListeners)
+            foreach (IBXListener l in _bxListeners.ToArray())
             {
                 l.onAdRewardedClosed(_testReward);
             }

@@ -61,8 +61,9 @@ namespace AlbeTix.IxviRo.CrossPromotion
             {
                 try
                 {
-                    _image = UnityEngine.Sprite.Create(www.texture,
-                        new UnityEngine.Rect(0, 0, www.texture.width, www.texture.height),
+                    UnityEngine.Texture2D texture = www.texture;
+                    _image = UnityEngine.Sprite.Create(texture,
+                        new UnityEngine.Rect(0, 0, texture.width, texture.height),
                         UnityEngine.Vector2.one * 0.5f, 56);
                     
                     if (_image != null)
@@ -74,6 +75,7 @@ namespace AlbeTix.IxviRo.CrossPromotion
                 {
                 }
             }
+            www.Dispose();
 
             if (callback != null)
             {
