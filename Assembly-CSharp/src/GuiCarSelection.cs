@@ -35,8 +35,7 @@ public class GuiCarSelection : MonoBehaviour {
 	private eBuyType _buyType;
 	
 	/// <summary>
-	/// Restricts the button raycasts in OnPointerDown, OnPointerUp and OnPointerHold; OnPointer
-	/// casts without it.
+	/// Restricts the button raycasts in OnPointerDown, OnPointerUp, OnPointerHold and OnPointer.
 	/// </summary>
 	[SerializeField]
  	private LayerMask Layer;

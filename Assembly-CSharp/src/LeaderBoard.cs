@@ -20,28 +20,28 @@ public class LeaderBoard : MonoBehaviour {
 	public void reportScore(float pScore)
 	{
 
-	 	IxviRo.GetInstance().GPGReportScore((long)Mathf.RoundToInt(pScore), "LEADERBOARD_ID_SCORE");
+	 	IxviRo.GetInstance().GPGReportScore(Mathf.RoundToInt(pScore), "LEADERBOARD_ID_SCORE");
 
 	}
 
 	public void reportMaxHighSpeedTime(float pScore)
 	{
 
-		IxviRo.GetInstance().GPGReportScore((long)Mathf.RoundToInt(pScore), "LEADERBOARD_ID_MAX_HIGH_SPEED_TIME");
+		IxviRo.GetInstance().GPGReportScore(Mathf.RoundToInt(pScore), "LEADERBOARD_ID_MAX_HIGH_SPEED_TIME");
 
 	}
 
 	public void reportDistance(float pScore)
 	{
 
-		IxviRo.GetInstance().GPGReportScore((long)Mathf.RoundToInt(pScore), "LEADERBOARD_ID_DISTANCE");
+		IxviRo.GetInstance().GPGReportScore(Mathf.RoundToInt(pScore), "LEADERBOARD_ID_DISTANCE");
 
 	}
 
 	public void reportOppositeDistance(float pScore)
 	{
 
-		IxviRo.GetInstance().GPGReportScore((long)Mathf.RoundToInt(pScore), "LEADERBOARD_ID_OPPOSITE_DISTANCE");
+		IxviRo.GetInstance().GPGReportScore(Mathf.RoundToInt(pScore), "LEADERBOARD_ID_OPPOSITE_DISTANCE");
 
 	}
 	
